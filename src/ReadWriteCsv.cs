@@ -17,6 +17,13 @@ namespace GIS工具.功能
         /// </summary>
         public static bool judge = true;
         /// <summary>
+        /// GB2312 needs the code-pages provider on .NET; registered once.
+        /// </summary>
+        static ReadWriteCsv()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
+        /// <summary>
         /// 从文件中得到
         /// </summary>
         /// <param name="FilePath">文件路径名</param>
