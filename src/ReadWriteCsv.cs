@@ -7,13 +7,13 @@ namespace GIS工具.功能
 {
     /// <summary>
     /// Loads a headered CSV into a DataTable of string columns, trying GB2312 first and falling
-    /// back to UTF-8 if reading records throws.
+    /// back to UTF-8 if reading it throws.
     /// </summary>
     class ReadWriteCsv
     {
         /// <summary>
         /// Shared flag between GetStream and GetData_gb2312: false means the GB2312 pass threw
-        /// while reading records. Being static, concurrent calls would see each other's value.
+        /// while reading. Being static, concurrent calls would see each other's value.
         /// </summary>
         public static bool judge = true;
         /// <summary>
@@ -32,7 +32,7 @@ namespace GIS工具.功能
         {
             //从文件到byte数组
 
-            FileStream FsS = new FileStream(FilePath, FileMode.Open);
+            FileStream FsS = new FileStream(FilePath, FileMode.Open, FileAccess.Read);
             #region
             // The whole file is buffered so the parser works on a MemoryStream; the file handle is
             // released before parsing.
@@ -51,7 +51,7 @@ namespace GIS工具.功能
             {
                 // Reset before retrying so the next call starts from the GB2312 attempt again.
                 judge = true;
-                FileStream Fs = new FileStream(FilePath, FileMode.Open);
+                FileStream Fs = new FileStream(FilePath, FileMode.Open, FileAccess.Read);
                 byte[] arr = new byte[Fs.Length];
 
                 Fs.Read(arr, 0, arr.Length);
@@ -74,18 +74,18 @@ namespace GIS工具.功能
             DataTable dt = new DataTable();
             using (Stream streamRead = stream)
             {
-                using (StreamReader Reader = new StreamReader(stream, Encoding.GetEncoding("GB2312")))
+                using (StreamReader Reader = new StreamReader(stream, Encoding.GetEncoding("GB2312", EncoderFallback.ExceptionFallback, DecoderFallback.ExceptionFallback)))
                 {
                     using (LumenWorks.Framework.IO.Csv.CsvReader csvReader = new LumenWorks.Framework.IO.Csv.CsvReader(Reader, true))
                     {
-                        int rowcount = csvReader.FieldCount;    //得到文件的列数
-                        string[] headers = csvReader.GetFieldHeaders(); //得到表头
-                        for (int i = 0; i < rowcount; i++)
-                        {
-                            dt.Columns.Add(headers[i]);     //创建数据表的列
-                        }
                         try
                         {
+                            int rowcount = csvReader.FieldCount;    //得到文件的列数
+                            string[] headers = csvReader.GetFieldHeaders(); //得到表头
+                            for (int i = 0; i < rowcount; i++)
+                            {
+                                dt.Columns.Add(headers[i]);     //创建数据表的列
+                            }
                             while (csvReader.ReadNextRecord())
                             {
                                 DataRow row = dt.NewRow();      //创建行
@@ -103,9 +103,9 @@ namespace GIS工具.功能
                         }
                         catch
                         {
-                            // Any exception while reading records, including malformed CSV,
-                            // triggers the UTF-8 retry; rows already added are discarded. Errors
-                            // while reading headers are not caught here.
+                            // Any exception while reading headers or records, including malformed
+                            // CSV and bytes that are not GB2312, triggers the UTF-8 retry; rows
+                            // already added are discarded.
                             judge = false;
                         }
                     }//csvReader

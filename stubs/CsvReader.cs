@@ -13,21 +13,35 @@ namespace LumenWorks.Framework.IO.Csv
     /// </summary>
     public class CsvReader : IDisposable
     {
-        private readonly TextFieldParser parser;
-        private readonly string[] headers;
+        private readonly TextReader reader;
+        private readonly bool hasHeaders;
+        private TextFieldParser parser;
+        private int fieldCount;
+        private string[] headers;
         private string[] record;
         private string[] pending;
 
-        /// <summary>
-        /// Reads the first line at once: as the headers, or else as the first record.
-        /// </summary>
         public CsvReader(TextReader reader, bool hasHeaders)
         {
+            this.reader = reader;
+            this.hasHeaders = hasHeaders;
+        }
+
+        /// <summary>
+        /// Starts parsing on first use, so reading errors reach that call, and reads the first
+        /// line: as the headers, or else as the first record.
+        /// </summary>
+        private void Start()
+        {
+            if (parser != null)
+            {
+                return;
+            }
             parser = new TextFieldParser(reader);
             parser.SetDelimiters(",");
             parser.HasFieldsEnclosedInQuotes = true;
             string[] first = parser.ReadFields();
-            FieldCount = first == null ? 0 : first.Length;
+            fieldCount = first == null ? 0 : first.Length;
             headers = hasHeaders && first != null ? first : new string[0];
             pending = hasHeaders ? null : first;
         }
@@ -35,10 +49,14 @@ namespace LumenWorks.Framework.IO.Csv
         /// <summary>
         /// Number of fields in the first line.
         /// </summary>
-        public int FieldCount { get; }
+        public int FieldCount
+        {
+            get { Start(); return fieldCount; }
+        }
 
         public string[] GetFieldHeaders()
         {
+            Start();
             return headers;
         }
 
@@ -47,6 +65,7 @@ namespace LumenWorks.Framework.IO.Csv
         /// </summary>
         public bool ReadNextRecord()
         {
+            Start();
             record = pending ?? parser.ReadFields();
             pending = null;
             return record != null;
@@ -62,7 +81,7 @@ namespace LumenWorks.Framework.IO.Csv
 
         public void Dispose()
         {
-            parser.Dispose();
+            parser?.Dispose();
         }
     }
 }

@@ -24,7 +24,9 @@ namespace GIS工具.测试
         {
             // The provider's own instance, so the registration under test is ReadWriteCsv's.
             Encoding gb2312 = CodePagesEncodingProvider.Instance.GetEncoding("GB2312");
-            DataTable dt = ReadWriteCsv.GetStream(Write("名称,地址,备注\n北京,\"海淀区,中关村\",   \n", gb2312));
+            string path = Write("名称,地址,备注\n北京,\"海淀区,中关村\",   \n", gb2312);
+            File.SetAttributes(path, FileAttributes.ReadOnly);
+            DataTable dt = ReadWriteCsv.GetStream(path);
             Assert.Equal(new[] { "名称", "地址", "备注" }, new[] { dt.Columns[0].ColumnName, dt.Columns[1].ColumnName, dt.Columns[2].ColumnName });
             Assert.Single(dt.Rows);
             Assert.Equal("北京", dt.Rows[0][0]);
@@ -40,6 +42,9 @@ namespace GIS工具.测试
             Assert.Equal("测试中", dt.Rows[0][0]);
             Assert.Equal("上海", dt.Rows[0][1]);
             Assert.True(ReadWriteCsv.judge);
+            // Well-formed CSV whose UTF-8 bytes are not valid GB2312.
+            dt = ReadWriteCsv.GetStream(Write("名称,城市\n北京,上\n", new UTF8Encoding(false)));
+            Assert.Equal("上", dt.Rows[0][1]);
         }
 
         [Fact]
