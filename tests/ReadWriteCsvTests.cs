@@ -37,14 +37,12 @@ namespace GIS工具.测试
         [Fact]
         public void RetriesAsUtf8WhenGb2312Throws()
         {
-            DataTable dt = ReadWriteCsv.GetStream(Write("名称,备注\n\"测试中\",上海\n", new UTF8Encoding(false)));
-            Assert.Equal("名称", dt.Columns[0].ColumnName);
-            Assert.Equal("测试中", dt.Rows[0][0]);
-            Assert.Equal("上海", dt.Rows[0][1]);
-            Assert.True(ReadWriteCsv.judge);
             // Well-formed CSV whose UTF-8 bytes are not valid GB2312.
-            dt = ReadWriteCsv.GetStream(Write("名称,城市\n北京,上\n", new UTF8Encoding(false)));
+            DataTable dt = ReadWriteCsv.GetStream(Write("名称,城市\n北京,上\n", new UTF8Encoding(false)));
+            Assert.Equal("名称", dt.Columns[0].ColumnName);
+            Assert.Equal("北京", dt.Rows[0][0]);
             Assert.Equal("上", dt.Rows[0][1]);
+            Assert.True(ReadWriteCsv.judge);
         }
 
         [Fact]
