@@ -80,16 +80,16 @@ namespace GIS工具.功能
                     {
                         try
                         {
-                            int rowcount = csvReader.FieldCount;    //得到文件的列数
+                            int columnCount = csvReader.FieldCount;    //得到文件的列数
                             string[] headers = csvReader.GetFieldHeaders(); //得到表头
-                            for (int i = 0; i < rowcount; i++)
+                            for (int i = 0; i < columnCount; i++)
                             {
                                 dt.Columns.Add(headers[i]);     //创建数据表的列
                             }
                             while (csvReader.ReadNextRecord())
                             {
                                 DataRow row = dt.NewRow();      //创建行
-                                for (int i = 0; i < rowcount; i++)
+                                for (int i = 0; i < columnCount; i++)
                                 {
                                     // Whitespace-only fields are left unset, so the cell stays
                                     // DBNull rather than an empty string.
@@ -130,16 +130,16 @@ namespace GIS工具.功能
                 {
                     using (LumenWorks.Framework.IO.Csv.CsvReader csvReader = new LumenWorks.Framework.IO.Csv.CsvReader(Reader, true))
                     {
-                        int rowcount = csvReader.FieldCount;    //得到文件的列数
+                        int columnCount = csvReader.FieldCount;    //得到文件的列数
                         string[] headers = csvReader.GetFieldHeaders(); //得到表头
-                        for (int i = 0; i < rowcount; i++)
+                        for (int i = 0; i < columnCount; i++)
                         {
                             dt.Columns.Add(headers[i]);     //创建数据表的列
                         }
                         while (csvReader.ReadNextRecord())
                         {
                             DataRow row = dt.NewRow();      //创建行
-                            for (int i = 0; i < rowcount; i++)
+                            for (int i = 0; i < columnCount; i++)
                             {
                                 if (!string.IsNullOrWhiteSpace(csvReader[i]))      //检测行中的每列是否为空
                                 {
